@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.IO;
 using System.Threading;
+using System.Globalization;
 
 namespace InformationConsole
 {
@@ -42,15 +43,16 @@ namespace InformationConsole
             if (boolRunning == true)
             {
                 BackgroundWorker worker = (BackgroundWorker)sender;
-                StreamReader sr = new StreamReader(@"C:\sw3dg\EvochronMercenary\savedata.txt");
-                // Line x of the file lands at index x, so the fixed indices used later (50-57,
-                // 81-83, 94) are line positions in the save file; a file longer than 100 lines
-                // throws here.
-                for (int x = 0; sr.Peek() > -1; x++)
+                using (StreamReader sr = new StreamReader(@"C:\sw3dg\EvochronMercenary\savedata.txt"))
                 {
-                    aryTextValues[x] = sr.ReadLine().Trim();
+                    // Line x of the file lands at index x, so the fixed indices used later (50-57,
+                    // 81-83, 94) are line positions in the save file; a file longer than 100 lines
+                    // throws here.
+                    for (int x = 0; sr.Peek() > -1; x++)
+                    {
+                        aryTextValues[x] = sr.ReadLine().Trim();
+                    }
                 }
-                sr.Close();
             }
             else
             {
@@ -62,7 +64,7 @@ namespace InformationConsole
 
         private void bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (boolRunning == true)
+            if (boolRunning == true && e.Error == null)
             {
                 // sets up variables and safe mode checks
                 Double massFate = 0.00;
@@ -109,13 +111,13 @@ namespace InformationConsole
                 }
 
                 // parses the range target string into something useful
-                int xLoop = aryTextValues[82].Length;
+                int xLoop = (aryTextValues[82] ?? "").Length;
                 Boolean jumpInputValid = false;
                 for (int x = 0; x < xLoop; x++)
                 {
                     if (aryTextValues[82].Substring(x, 1) == "S")
                     {
-                        Double jumpNumber = Convert.ToDouble(aryTextValues[82].Substring(0, x));
+                        Double jumpNumber = Convert.ToDouble(aryTextValues[82].Substring(0, x), CultureInfo.InvariantCulture);
                         if (jumpNumber > 1) { jumpInputValid = true; }
                         // Above 10 sectors this is a destination range and gets estimates; at 10
                         // or below it is shown as a jump point only while line 94 is under 10000,
@@ -138,7 +140,7 @@ namespace InformationConsole
                         }
                         else
                         {
-                            if (jumpNumber <= 10 && Convert.ToDouble(aryTextValues[94]) < 10000)
+                            if (jumpNumber <= 10 && Convert.ToDouble(aryTextValues[94], CultureInfo.InvariantCulture) < 10000)
                             {
                                 txtLine3.Text = "Range to jump point is: " + jumpNumber + " sectors";
                                 txtLine4.Text = "";
@@ -169,6 +171,9 @@ namespace InformationConsole
                 txtLine3.Text = "";
                 txtLine4.Text = "";
                 txtLine5.Text = "";
+                // A failed read, for example while the game holds the file, leaves the lines
+                // blank and tries again on the next pass.
+                if (boolRunning == true) { bw.RunWorkerAsync(); }
             }
         }
 
