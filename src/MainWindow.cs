@@ -42,7 +42,6 @@ namespace InformationConsole
             Thread.Sleep(1000);
             if (boolRunning == true)
             {
-                BackgroundWorker worker = (BackgroundWorker)sender;
                 using (StreamReader sr = new StreamReader(@"C:\sw3dg\EvochronMercenary\savedata.txt"))
                 {
                     // Line x of the file lands at index x, so the fixed indices used later (50-57,
