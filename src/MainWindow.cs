@@ -66,7 +66,7 @@ namespace InformationConsole
             if (boolRunning == true && e.Error == null)
             {
                 // sets up variables and safe mode checks
-                Double massFate = 0.00;
+                Double sectorsPerJump = 0.00;
                 Double expenditurePerJump = 0.00;
                 Double numberJumps = 0.00;
                 if (aryTextValues[83] == "1") { txtLine1.Foreground = Brushes.Cyan; txtLine1.Text = "Inertial mode activated ... as expected."; } else { txtLine1.Foreground = Brushes.Red; txtLine1.Text = "IDS is engaged! Computations will be inaccurate!"; }
@@ -82,27 +82,27 @@ namespace InformationConsole
                     switch (aryTextValues[x])
                     {
                         case "Mantis Jump Drive":
-                            massFate = 38.990761;
+                            sectorsPerJump = 38.990761;
                             expenditurePerJump = 39.143333;
                             jumpValid = true;
                             break;
                         case "Fulcrum Drive C5":
-                            massFate = 19.639794;
+                            sectorsPerJump = 19.639794;
                             expenditurePerJump = 19.768439;
                             jumpValid = true;
                             break;
                         case "Fulcrum Drive C4":
-                            massFate = 16.019498;
+                            sectorsPerJump = 16.019498;
                             expenditurePerJump = 16.135822;
                             jumpValid = true;
                             break;
                         case "Fulcrum Drive C3":
-                            massFate = 11.875259;
+                            sectorsPerJump = 11.875259;
                             expenditurePerJump = 11.916839;
                             jumpValid = true;
                             break;
                         case "Fulcrum Drive C2":
-                            massFate = 7.964197;
+                            sectorsPerJump = 7.964197;
                             expenditurePerJump = 7.997451;
                             jumpValid = true;
                             break;
@@ -129,7 +129,7 @@ namespace InformationConsole
                                 // Example: 390 sectors on the Mantis drive gives 390 / 38.990761 ≈
                                 // 10.0 jumps, ≈ 391.5 fuel units, with a 1.3% spread of ≈ 5 units;
                                 // one jump is shown as one minute.
-                                numberJumps = jumpNumber / massFate;
+                                numberJumps = jumpNumber / sectorsPerJump;
                                 Double totalExpenditure = numberJumps * expenditurePerJump;
                                 Double variance = totalExpenditure * 0.013;
                                 if (Math.Round(numberJumps) > 0) { txtLine4.Text = "Estimated Time Enroute: " + Math.Round(numberJumps) + " minutes"; }
